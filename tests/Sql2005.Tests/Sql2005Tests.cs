@@ -81,6 +81,7 @@ namespace Sql2005.Tests
             Assert.Equal(new[] { SqlDbType.Int, SqlDbType.VarChar, SqlDbType.DateTime, SqlDbType.VarChar },
                 parameters.Select(p => p.SqlDbType));
             Assert.Equal(new object[] { 7, "x", new DateTime(2005, 11, 7), null }, parameters.Select(p => p.Value));
+            Assert.Equal(3, SelectHelper.GetCount<MSdbms>(new PagerParam(), new { Dbms_id = (byte)5 }));
         }
 
         [Fact]

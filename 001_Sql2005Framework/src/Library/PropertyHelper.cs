@@ -61,7 +61,7 @@ namespace Sql2005.Framework.Library
             {
                 case "System.Int64": returnValue = SqlDbType.BigInt;
                     break;
-                case "System.Byte": returnValue = SqlDbType.Binary;
+                case "System.Byte": returnValue = SqlDbType.TinyInt;
                     break;
                 case "System.Boolean": returnValue = SqlDbType.Bit;
                     break;
