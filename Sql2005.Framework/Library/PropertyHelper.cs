@@ -23,7 +23,7 @@ namespace Sql2005.Framework.Library
                 // Indexing the reader by name throws IndexOutOfRangeException when no column
                 // matches a property, so every property in pi needs a same-named column; DBNull
                 // values are skipped and leave the property at its default.
-                if (!Object.Equals(reader[(p.Name)], null) &&
+                if (!Object.Equals(reader[p.Name], null) &&
                     !Object.Equals(reader[p.Name], DBNull.Value))
                     p.SetValue(returnValue, reader[p.Name], null);
             }

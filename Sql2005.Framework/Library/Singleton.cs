@@ -23,7 +23,7 @@ namespace Sql2005.Framework.Library
             /// </summary>
             public SingletonCreator() { }
 
-                                                // the only member of this class is maintained by the CLR
+            // the only member of this class is maintained by the CLR
             internal static readonly T instance
                 // the constructor is invoked at INSTANTIATION TIME
                 // which is the middle of the static constructor call
