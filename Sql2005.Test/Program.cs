@@ -15,22 +15,22 @@ namespace Sql2005.Test
             System.Console.WriteLine("查所有 共计" + totals);
             // Limit takes the full count so one page holds every row; with zero rows the page is
             // empty.
-            PagerParam pp = new PagerParam
+            PagerParam allRowsPage = new PagerParam
             {
 
                 Start = 0,
                 Limit = totals
 
             };
-            foreach (MSdbms ss in SelectHelper.Read<MSdbms>(pp, new MSdbmsParameter() { Dbms_id = -1 }))
+            foreach (MSdbms row in SelectHelper.Read<MSdbms>(allRowsPage, new MSdbmsParameter() { Dbms_id = -1 }))
             {
 
-                System.Console.WriteLine(String.Format("Dbms_id:{0}\t Dbms:{1}\t Version:{2}\t", ss.Dbms_id, ss.Dbms, ss.Version));
+                System.Console.WriteLine(String.Format("Dbms_id:{0}\t Dbms:{1}\t Version:{2}\t", row.Dbms_id, row.Dbms, row.Version));
 
             }
             System.Console.WriteLine("*****************************");
             System.Console.WriteLine("按条件(id大于1)查第一页 5个/每页");
-            PagerParam pp1 = new PagerParam
+            PagerParam firstPage = new PagerParam
             {
 
                 Start = 0,
@@ -39,14 +39,14 @@ namespace Sql2005.Test
             };
             // Dbms_id 1 makes the filter "Dbms_id > 1", and Start 0 with Limit 5 takes only the
             // first five such rows.
-            foreach (MSdbms ss in SelectHelper.Read<MSdbms>(pp1, new MSdbmsParameter() { Dbms_id = 1 }))
+            foreach (MSdbms row in SelectHelper.Read<MSdbms>(firstPage, new MSdbmsParameter() { Dbms_id = 1 }))
             {
 
-                System.Console.WriteLine(String.Format("Dbms_id:{0}\t Dbms:{1}\t Version:{2}\t", ss.Dbms_id, ss.Dbms, ss.Version));
+                System.Console.WriteLine(String.Format("Dbms_id:{0}\t Dbms:{1}\t Version:{2}\t", row.Dbms_id, row.Dbms, row.Version));
 
             }
-            // Keeps the console open until a key is read.
             System.Console.WriteLine(String.Format("id大于1的共计:\t {0} \t条记录", SelectHelper.GetCount<MSdbms>(new PagerParam(), new MSdbmsParameter() { Dbms_id = 1 })));
+            // Keeps the console open until a key is read.
             System.Console.Read();
         }
     }
